@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
@@ -104,7 +105,7 @@ public static class Example
 				: o.GetComponent<Slider>() is Slider s ? s.value.ToString(CultureInfo.InvariantCulture)
 				: o.GetComponent<Toggle>() is Toggle t ? (t.isOn ? "[x] " : "[ ] ") + o.GetComponentInChildren<Text>().text
 				: o.GetComponent<Text>()?.text);
-			if (shown != null)
+			if (!string.IsNullOrEmpty(shown))
 				text.Append("[" + o.name + "] " + shown + "\n");
 		}
 		return text.ToString();
@@ -112,6 +113,6 @@ public static class Example
 
 	static string label(Button button) => button.GetComponentInChildren<Text>().text;
 
-	static IQueryable<T> controls<T>() where T : Component
-		=> Engine.activeObjects.Select(o => o.GetComponent<T>()).Where(c => c != null).AsQueryable();
+	static IEnumerable<T> controls<T>() where T : Component
+		=> Engine.activeObjects.Select(o => o.GetComponent<T>()).Where(c => c != null);
 }
