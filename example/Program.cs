@@ -34,9 +34,14 @@ public static class Example
 
 	public static string run(string command)
 	{
-		string[] words = command.Trim().Split(' ', 3);
+		string[] words = command.Trim().Split(' ', 2);
 		string name = words.Length > 1 ? words[1] : "";
-		string value = words.Length > 2 ? words[2] : "";
+		string value = "";
+		if (words[0] == "set" && name.Contains(' '))
+		{
+			value = name.Substring(name.IndexOf(' ') + 1);
+			name = name.Remove(name.IndexOf(' '));
+		}
 		int logged = Debug.exceptions.Count;
 		switch (words[0])
 		{
