@@ -529,7 +529,7 @@ public class GameController : MonoBehaviour
 			}
 			else if (x == lvl.maximum)
 			{
-				flask.pg.p.effect[i + 1] = aoi(flask.pg.p.effect[i], noting(flask.pg.p.effect[i + 1], tnot), tand);
+				flask.pg.p.effect[i + 1] = aoi(flask.pg.p.effect[i + 1], noting(flask.pg.p.effect[i], tnot), tand);
 				flask.pg.p.effect[i] = lvl.none;
 			}
 			else

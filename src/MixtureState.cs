@@ -33,6 +33,8 @@ public abstract class MixtureState {
     }
 
     protected void setCanvas(bool hidden, string text){
+        // Hiding first releases a prompt that holds the canvas, such as the cauldron's.
+        gameController.setCanvas(true, "", false, "");
         gameController.setCanvas(hidden, text, false, "");
     }
 }
@@ -206,8 +208,10 @@ public class MixtureStatePetrolBomb : MixtureState {
                 flask.delete();
             } else {
                 flask.state = new MixtureStateDecocted(flask);
-                // decocted is set only here, after surviving the whole chain.
+                // decocted is set only here, after surviving the whole chain, and the opposing
+                // effects are then resolved once.
                 flask.decocted = true;
+                gameController.decoctFlask(flask);
             }
         }
     }
