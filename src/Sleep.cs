@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.Events;
 
-public class Sleep : Hourglass
+public class Sleep : TimeManager
 {
 
     private void OnMouseDown()
