@@ -16,7 +16,7 @@ public abstract class DayTimer : MonoBehaviour {
 
     void Start()
     {
-	    // The countdown starts from daysCount only when Start runs.
+	    // The countdown starts from daysCount when Start runs; PlantTimer restarts it for each plant.
 	    daysLeft = daysCount;
 	    gameController = GameController.Instance;
 	    gameController.addDayTimer(this);

@@ -58,6 +58,7 @@ public class PlantTimer : DayTimer
     {
         empty = false;
         notebookPageIndex = index;
+        daysLeft = daysCount;
     }
 
     /// <summary>
