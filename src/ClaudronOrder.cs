@@ -5,6 +5,8 @@ using UnityEngine;
 /// </summary>
 public class ClaudronOrder : DayTimer {
 	protected override void notifyObserver(int daysAfterLimit) {
-		Claudron.Instance.addClaudron(this);
+		// DayTimer fires on every later day too; the cauldron comes once, on the day the wait ends.
+		if (daysAfterLimit == 0)
+			Claudron.Instance.addClaudron(this);
 	}
 }
