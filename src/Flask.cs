@@ -17,7 +17,7 @@ public class Flask : MonoBehaviour
     internal bool empty = true;
     public MixtureState state;
 
-    void setQuantity()
+    internal void setQuantity()
     {
         int tmp = 0;
         foreach(Int32 a in pg.p.t)

@@ -156,8 +156,12 @@ public class GameController : MonoBehaviour
 
 		public page DeepCopy()
 		{
-			// Shallow copy: the arrays and the plant object are shared with the source page.
-			return (page)MemberwiseClone();
+			// The plant's arrays, the amounts and the costs are copied; the freshness rows are shared.
+			page copy = (page)MemberwiseClone();
+			copy.p = new plant { name = p.name, effect = (lvl[])p.effect.Clone(), t = (int[])p.t.Clone() };
+			copy.ammount = (int[])ammount.Clone();
+			copy.cost = (float[])cost.Clone();
+			return copy;
 		}
 	}
 
@@ -1067,6 +1071,10 @@ public class GameController : MonoBehaviour
 
 			return;
 		}
+
+		// A bomb is handed in unbrewed, so its portions are counted here.
+		if (order.bomb && flasks[active].pg.ammount[0] == 0)
+			flasks[active].setQuantity();
 
 		if (flasks[active].pg.ammount[0] < order.ammount[0])
 		{

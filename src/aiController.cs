@@ -70,7 +70,7 @@ public class aiController : MonoBehaviour {
 			order.daysLeft = 5;
 
 			order.bomb = true;
-			if (orderTypeName.Contains("Bomb")) {
+			if (orderTypeName == "Bomb") {
 				order.bombOrder = new MixtureStateBomb(null);
 			} else if (orderTypeName.Contains("SmokeBomb")) {
 				order.bombOrder = new MixtureStateSmoke(null);
