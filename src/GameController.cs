@@ -1236,7 +1236,7 @@ public class GameController : MonoBehaviour
 
 		if (energyEnough)
 		{
-			flasks[active].knowledgeLevelModificator = 1 - placebo.placeboQuality * 0.5f;
+			flasks[active].knowledgeLevelModificator = 1 - placebo.placeboQuality * 0.5f / 100;
 			flasks[active].placebo = new page();
 			getSubstancesFrom(flasks[active].pg, ref flasks[active].placebo);
 			newBlankOrder(ref flasks[active].placebo);
