@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -289,6 +291,9 @@ public class JobTests : Play
 		Assert.Contains("Kowal zadowolony", play("press Oddaj zlecenie"));
 		Assert.Equal(cash + 5 * metals.Length, Player.Instance.cash);
 		Assert.Contains("[metal0] [ ] Włóż ", play("press close", "click CastingMold"));
+		// A heat tier lasts an hour of game time, then falls back by one.
+		play("press close", "wait 190");
+		Assert.Equal(4, field<int>(Engine.activeObjects.Single(o => o.name == "Bellows").GetComponent<HotTierUp>(), "tier"));
 	}
 
 	[Fact]
@@ -313,6 +318,11 @@ public class JobTests : Play
 		play("press nextCamera");
 		Assert.Equal("LabCamera", cameraName.text);
 		Assert.False(game.playerCamera.gameObject.activeSelf);
+		var console = new StringWriter();
+		Console.SetOut(console);
+		play("press openPage");
+		Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
+		Assert.Contains("OpenURL https://example.com/", console.ToString());
 		GameObject pauseMenu = menu.GetComponentInChildren<PauseMenu>().gameObject;
 		GameController before = game;
 		play("press loadScene");
