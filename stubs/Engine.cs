@@ -136,7 +136,7 @@ namespace UnityEngine
             copies[original] = copy;
             foreach (Component component in original.components)
             {
-                Component clone = (Component)typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(component, null);
+                Component clone = (Component)memberwiseCopy(component);
                 clone.owner = copy;
                 if (clone is Behaviour behaviour)
                     behaviour.awoken = behaviour.started = false;
@@ -147,6 +147,9 @@ namespace UnityEngine
                 copyTree(child.owner, copy.transform, copies).SetActive(child.owner.activeSelf);
             return copy;
         }
+
+        static object memberwiseCopy(object original)
+            => typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(original, null);
 
         static IEnumerable<FieldInfo> fields(Type type)
         {
@@ -180,7 +183,7 @@ namespace UnityEngine
             object target = remap(call.Target, copies);
             if (target == call.Target && call.Target.GetType().Name.Contains("<>"))
             {
-                target = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(call.Target, null);
+                target = memberwiseCopy(call.Target);
                 foreach (FieldInfo field in target.GetType().GetFields())
                     field.SetValue(target, remap(field.GetValue(target), copies));
             }
