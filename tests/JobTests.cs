@@ -232,7 +232,7 @@ public class JobTests : Play
 		Assert.Contains("Dzień 0\nGodzina: 8:0:", prompt);
 		Assert.Contains("Ustaw czas, przez jaki chcesz spać", prompt);
 		Assert.DoesNotContain("po którym", prompt);
-		typeof(Player).GetField("stamina", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(Player.Instance, 1000f);
+		setField(Player.Instance, "stamina", 1000f);
 		Assert.Contains("Godzina: 16:0:", play("set quantity 8h", "press Wybierz"));
 		Assert.InRange(field<float>(Player.Instance, "stamina"), 29700, 29800);
 		Assert.Contains("po którym", play("press close", "click Hourglass"));
@@ -318,10 +318,11 @@ public class JobTests : Play
 		play("press nextCamera");
 		Assert.Equal("LabCamera", cameraName.text);
 		Assert.False(game.playerCamera.gameObject.activeSelf);
+		TextWriter output = Console.Out;
 		var console = new StringWriter();
 		Console.SetOut(console);
 		play("press openPage");
-		Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
+		Console.SetOut(output);
 		Assert.Contains("OpenURL https://example.com/", console.ToString());
 		GameObject pauseMenu = menu.GetComponentInChildren<PauseMenu>().gameObject;
 		GameController before = game;

@@ -45,4 +45,7 @@ public abstract class Play
 
 	protected static T field<T>(object target, string name)
 		=> (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+
+	protected static void setField(object target, string name, object value)
+		=> target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
 }

@@ -320,7 +320,7 @@ public class RuleTests : Play
 	[Fact]
 	public void PlayerOutOfStaminaAndEnergyFaintsAndSleeps()
 	{
-		typeof(Player).GetField("stamina", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(Player.Instance, 0f);
+		setField(Player.Instance, "stamina", 0f);
 		game.getEnergy(100);
 		float time = game.getTime();
 		Assert.StartsWith("Zasłabłeś z wyczerpania.", play("wait 1"));
