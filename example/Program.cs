@@ -106,7 +106,7 @@ public static class Example
 		{
 			string shown = o.GetComponent<Button>() != null ? label(o.GetComponent<Button>())
 				: o.GetComponent<InputField>()?.text
-				?? (o.GetComponent<Dropdown>() is Dropdown d ? d.options.ElementAtOrDefault(d.value)?.text + " (" + d.value + ")"
+				?? (o.GetComponent<Dropdown>() is Dropdown d ? (d.GetComponentInChildren<Text>()?.text + " ").TrimStart() + d.options.ElementAtOrDefault(d.value)?.text + " (" + d.value + ")"
 				: o.GetComponent<Slider>() is Slider s ? s.value.ToString(CultureInfo.InvariantCulture)
 				: o.GetComponent<Toggle>() is Toggle t ? (t.isOn ? "[x] " : "[ ] ") + o.GetComponentInChildren<Text>().text
 				: o.GetComponent<Text>()?.text);

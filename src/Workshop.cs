@@ -37,7 +37,7 @@ public static class Workshop
 		gameController.add = button(canvas, "add", "Dodaj do wywaru");
 		gameController.quantity = child(canvas, "quantity").AddComponent<InputField>();
 		gameController.freshness = child(canvas, "freshness").AddComponent<Dropdown>();
-		gameController.freshnessText = child(canvas, "freshnessText").AddComponent<Text>();
+		gameController.freshnessText = child(gameController.freshness.gameObject, "freshnessText").AddComponent<Text>();
 
 		GameObject player = new GameObject("Player");
 		player.AddComponent<Player>();

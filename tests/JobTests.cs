@@ -218,7 +218,10 @@ public class JobTests : Play
 	[Fact]
 	public void Hourglass()
 	{
-		Assert.Contains("Dzień 0\nGodzina: 8:0:", play("click Hourglass"));
+		string hourglass = play("click Notebook", "set quantity 0", "press Wybierz", "press close", "click Hourglass");
+		Assert.Contains("Dzień 0\nGodzina: 8:0:", hourglass);
+		// The book's freshness dropdown and its label close with the page.
+		Assert.DoesNotContain("freshness", hourglass);
 		game.getEnergy(50);
 		Assert.Contains("Godzina: 9:30:", play("set quantity 1h30m", "press Wybierz"));
 		Assert.Equal(100, game.getEnergy());
