@@ -106,6 +106,7 @@ public class Flask : MonoBehaviour
     {
         empty = true;
         gameController.newblank(ref pg);
+        pg.ammount[0] = 0;
         placebo = null;
         decocted = false;
         state = new MixtureStateStopped(this);

@@ -111,8 +111,17 @@ public class JobTests : Play
 		play("press close", "click Flask0", "press Dodaj do wywaru");
 		Assert.Equal(70, game.flasks[1].pg.p.t[1]);
 		Assert.True(game.flasks[0].empty);
-		play("press close", "click Flask1", "press Wyrzuć");
+		brew();
+		Assert.Contains("Ilość: 0", play("press close", "click Flask1", "press Wyrzuć"));
 		Assert.True(game.flasks[1].empty);
+		// An emptied flask has no portions left to hand in.
+		var none = new List<string>();
+		game.order = new aiController.PossibleEvent(none, none, "", "Bomb", none).getOrder();
+		game.order.ammount[0] = 1;
+		float cash = Player.Instance.cash;
+		Assert.StartsWith("Za mało sztuk.", play("press close", "click OrderFlask", "press Wybierz"));
+		passTime("24h");
+		Assert.Equal(cash, Player.Instance.cash);
 	}
 
 	[Fact]
