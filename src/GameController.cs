@@ -1048,7 +1048,7 @@ public class GameController : MonoBehaviour
 			ok = order.bombOrder.test(ref pg.p.t);
 		}
 
-		for (int j = 0; j < PLANT_EFFECTS_NUM - 1; j++)
+		for (int j = 0; j < PLANT_EFFECTS_NUM; j++)
 		{
 			ok = ok && (order.p.effect[j] == lvl.whatever || (order.p.effect[j] == pg.p.effect[j]));
 			if (!ok)

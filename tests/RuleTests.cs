@@ -252,6 +252,26 @@ public class RuleTests : Play
 	}
 
 	[Fact]
+	public void ADeliveryIsPaidOnlyWhenEveryDemandedLevelMatchesDelayToo()
+	{
+		addToFlask(0, 2);
+		brew();
+		GameController.page brewed = game.flasks[0].pg;
+		GameController.lvl otherDelay = brewed.p.effect[10] == minimum ? maximum : minimum;
+		var none = new List<string>();
+		foreach (bool delayMatches in new[] { false, true })
+		{
+			game.order = new aiController.PossibleEvent(none, none, "", "Elixir", none, delayMatches ? brewed.p.effect[10] : otherDelay).getOrder();
+			game.order.p.effect[0] = brewed.p.effect[0];
+			game.order.knowledgeLevel = 100;
+			float cash = Player.Instance.cash;
+			play("press close", "click OrderFlask", "press Wybierz");
+			passTime("24h");
+			Assert.Equal(delayMatches, Player.Instance.cash > cash);
+		}
+	}
+
+	[Fact]
 	public void SpecialBombRulesGetTheirOwnTest()
 	{
 		Assert.IsType<MixtureStateSmoke>(rule("zasłony dymnej").getOrder().bombOrder);
