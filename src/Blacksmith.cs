@@ -14,6 +14,7 @@ public class Blacksmith : MonoBehaviour {
 	private List<Metal> metals;
 	BlacksmithOrder order;
 	float lastUpdateTime;
+	int tier;
 	public static Blacksmith Instance {
 		get {
 			if (_instance == null) {
@@ -165,6 +166,7 @@ public class Blacksmith : MonoBehaviour {
 		gameController.setNext(false, null, "Następny");
 	}
 	public void changeTier(int newTier) {
+		tier = newTier;
 		order.changeTier(newTier);
 	}
 	/// <summary>
@@ -178,6 +180,7 @@ public class Blacksmith : MonoBehaviour {
 			GameController.Instance.setCanvas(false, "Kowal jest wściekły. Odgraża się, że nie da ci więcej zleceń.", false, "");
 		}
 		order = new BlacksmithOrder(metals);
+		order.changeTier(tier);
 	}
 	public void changeVisibility(bool visible) {
 		foreach (Toggle toggle in metalCheckboxes) {

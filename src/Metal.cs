@@ -42,6 +42,9 @@ public class Metal
                 // Entering a state's setActive prepares the following state and its countdown.
                 metal.nextState = new MetalState.Melted(metal);
                 metal.timeToReaction = metal.timeToMelt;
+                // As in Melted, the modifier stays 0 until the next tierChanged, so the cooling
+                // rate that led here does not count the melt down.
+                metal.timeModificator = 0;
             }
 
             public override void tierChanged(int newTier){

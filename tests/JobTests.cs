@@ -303,8 +303,14 @@ public class JobTests : Play
 		Assert.Contains("Kowal zadowolony", play("press Oddaj zlecenie"));
 		Assert.Equal(cash + 5 * metals.Length, Player.Instance.cash);
 		Assert.Contains("[metal0] [ ] Włóż ", play("press close", "click CastingMold"));
+		// The next order's metals melt at the forge's heat of the moment.
+		metals = Blacksmith.Instance.metalCheckboxes.Where(t => t.gameObject.activeSelf).ToArray();
+		for (int i = 0; i < metals.Length; i++)
+			play("set metal" + i + " 1");
+		play("wait 85");
+		Assert.All(metals, metal => Assert.EndsWith("Melted", metal.GetComponentInChildren<Text>().text));
 		// A heat tier lasts an hour of game time, then falls back by one.
-		play("press close", "wait 190");
+		play("press close", "wait 10");
 		Assert.Equal(4, field<int>(Engine.activeObjects.Single(o => o.name == "Bellows").GetComponent<HotTierUp>(), "tier"));
 	}
 

@@ -198,6 +198,9 @@ public class RuleTests : Play
 		Assert.Equal("Melted", silver.getState());
 		silver.timeChanged(20);
 		Assert.Equal("Congealed", silver.getState());
+		// A cold forge keeps it congealed.
+		silver.timeChanged(36000);
+		Assert.Equal("Congealed", silver.getState());
 	}
 
 	[Fact]
