@@ -294,24 +294,32 @@ public class JobTests : Play
 		Assert.Contains("Kowal jest wściekły", play("click CastingMold", "press Oddaj zlecenie"));
 		string order = play("press close", "click Bellows", "click Bellows", "click Bellows", "click Bellows", "click Bellows", "click CastingMold");
 		Assert.Contains("[metal0] [ ] Włóż ", order);
-		Toggle[] metals = Blacksmith.Instance.metalCheckboxes.Where(t => t.gameObject.activeSelf).ToArray();
-		for (int i = 0; i < metals.Length; i++)
-			play("set metal" + i + " 1");
+		Toggle[] metals = putEveryMetalIn();
 		Assert.Contains("[metal0] [x] Wyjmij ", play("wait 90"));
-		Assert.All(metals, metal => Assert.EndsWith("Melted", metal.GetComponentInChildren<Text>().text));
+		allMelted(metals);
 		float cash = Player.Instance.cash;
 		Assert.Contains("Kowal zadowolony", play("press Oddaj zlecenie"));
 		Assert.Equal(cash + 5 * metals.Length, Player.Instance.cash);
 		Assert.Contains("[metal0] [ ] Włóż ", play("press close", "click CastingMold"));
 		// The next order's metals melt at the forge's heat of the moment.
-		metals = Blacksmith.Instance.metalCheckboxes.Where(t => t.gameObject.activeSelf).ToArray();
-		for (int i = 0; i < metals.Length; i++)
-			play("set metal" + i + " 1");
+		metals = putEveryMetalIn();
 		play("wait 85");
-		Assert.All(metals, metal => Assert.EndsWith("Melted", metal.GetComponentInChildren<Text>().text));
+		allMelted(metals);
 		// A heat tier lasts an hour of game time, then falls back by one.
 		play("press close", "wait 10");
 		Assert.Equal(4, field<int>(Engine.activeObjects.Single(o => o.name == "Bellows").GetComponent<HotTierUp>(), "tier"));
+
+		// Ticks every metal of the open order.
+		static Toggle[] putEveryMetalIn()
+		{
+			Toggle[] shown = Blacksmith.Instance.metalCheckboxes.Where(t => t.gameObject.activeSelf).ToArray();
+			for (int i = 0; i < shown.Length; i++)
+				play("set metal" + i + " 1");
+			return shown;
+		}
+
+		static void allMelted(Toggle[] metals)
+			=> Assert.All(metals, metal => Assert.EndsWith("Melted", metal.GetComponentInChildren<Text>().text));
 	}
 
 	[Fact]
