@@ -48,9 +48,9 @@ public class Blacksmith : MonoBehaviour {
 		}
 		public BlacksmithOrder(List<Metal> availableMetals) {
 			System.Random rand = new System.Random();
-			// 2 + Next()%3 gives 2..4, which matches the four changeAdd handlers. availableMetals
-			// must hold at least that many metals, or the loop below never ends.
-			int metalsCount = 2 + rand.Next()% (maxMetalsInOrder-1);
+			// 2 + Next()%3 gives 2..4, which matches the four changeAdd handlers. A metals file
+			// read short gives fewer, so the loop below always finds enough distinct metals.
+			int metalsCount = Math.Min(2 + rand.Next()% (maxMetalsInOrder-1), availableMetals.Count);
 			metals = new List<Metal>();
 			added = new List<bool>();
 			int[] metalChoices = new int[metalsCount];//Checks if metal has been added previously

@@ -218,6 +218,7 @@ public class RuleTests : Play
 		order.changeTier(3);
 		order.metals[0].timeChanged(601);
 		Assert.False(order.check());
+		Assert.Empty(new Blacksmith.BlacksmithOrder(new List<Metal>()).metals);
 	}
 
 	[Fact]
