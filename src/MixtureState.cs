@@ -60,7 +60,7 @@ public class MixtureStateBomb : MixtureState {
         // For 2:3:8:4 the sum is 17, giving 17/2=8, 17/3=5, 17/8=2 and 17/4=4, which passes. Any
         // other mix containing both KS and OSi explodes.
         return (t[map["KS"]] > 0 && t[map["OSi"]] > 0 &&
-          (!around(sum / t[map["KS"]], 8, 1) || !around(sum / t[map["OSi"]], 5, 1) || !around(sum / t[map["OSe"]], 2, 1) || !around(sum / t[map["AL"]], 4, 1)));
+          (!around(sum / t[map["KS"]], 8, 1) || !around(sum / t[map["OSi"]], 5, 1) || t[map["OSe"]] == 0 || !around(sum / t[map["OSe"]], 2, 1) || !around(sum / t[map["AL"]], 4, 1)));
     }
 
     public override void updateState(ref int[] t, float decoctationTime) {

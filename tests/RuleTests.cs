@@ -116,6 +116,8 @@ public class RuleTests : Play
 	{
 		Flask flask = game.flasks[0];
 		check(new MixtureStateBomb(flask), new[] { 0, 0, 0, 0, 0, 1, 1 }, new[] { 0, 0, 4, 8, 0, 2, 3 });
+		int[] noOSe = { 0, 0, 12, 0, 0, 2, 3 };
+		Assert.True(new MixtureStateBomb(flask).test(ref noOSe));
 		check(new MixtureStateSmoke(flask), new[] { 0, 1, 2, 1, 0, 0, 0 }, new[] { 0, 1, 1, 1, 0, 0, 0 });
 		check(new MixtureStateFragmentedBomb(flask), new[] { 0, 0, 0, 4, 0, 3, 0 }, new[] { 0, 0, 0, 1, 0, 1, 0 });
 		check(new MixtureStateAcid(flask), new[] { 40, 0, 0, 0, 0, 0, 60 }, new[] { 20, 0, 0, 0, 0, 0, 80 });
