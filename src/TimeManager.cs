@@ -156,9 +156,9 @@ public class TimeManager : CanvasOpenedObserver
         /// <returns></returns>
         public static float toFloat(string time)
         {
-            // The brackets make this a character class, so any string made only of whitespace,
-            // '*', digits, 'h', '|', 'm' or 's' passes.
-            string pattern = @"^[\s*\d+h|m|s]+$";
+            // Each unit takes its number and the units come in the order h, m, s, so a lone
+            // letter or "30m1h" gives 0.
+            string pattern = @"^(\s*\d+h)?(\s*\d+m)?(\s*\d+s)?\s*$";
             Regex notEmpty = new Regex(@"^\s*\d+$");
 
             // A bare number is seconds: "90" gives 90.

@@ -169,6 +169,8 @@ public class RuleTests : Play
 		Assert.Equal(5400, TimeManager.TimeFormat.toFloat("1h30m"));
 		Assert.Equal(90, TimeManager.TimeFormat.toFloat("90"));
 		Assert.Equal(0, TimeManager.TimeFormat.toFloat("pół godziny"));
+		Assert.Equal(0, TimeManager.TimeFormat.toFloat("h"));
+		Assert.Equal(0, TimeManager.TimeFormat.toFloat("30m1h"));
 		Assert.Equal("1h 0m 5s", TimeManager.TimeFormat.hmsFromFloat(3605));
 		Assert.Equal("1m 5s", TimeManager.TimeFormat.hmsFromFloat(65));
 		Assert.Equal("23:59:59", TimeManager.TimeFormat.clockFromFloat(16 * 3600 - 1));
