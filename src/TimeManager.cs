@@ -35,6 +35,15 @@ public class TimeManager : CanvasOpenedObserver
     }
 
     /// <summary>
+    /// The default call: formats the day and time, then sets the prompter.
+    /// </summary>
+    private void showClock()
+    {
+        setText();
+        setCanvas();
+    }
+
+    /// <summary>
     /// Sets the call.
     /// </summary>
     /// <param name="call"></param>
@@ -57,8 +66,8 @@ public class TimeManager : CanvasOpenedObserver
     {
         gameController = GameController.Instance;
         gameController.addCanvasObserver(this);
-        // Start replaces any call set earlier with setCanvas.
-        call = setCanvas;
+        // Start replaces any call set earlier with showClock.
+        call = showClock;
     }
 
     // Update is called once per frame
@@ -66,7 +75,7 @@ public class TimeManager : CanvasOpenedObserver
     {
         if (call == null)
         {
-            call = setCanvas;
+            call = showClock;
         }
         // While held, the prompter is redrawn every frame, so the clock keeps ticking on screen.
         if (hold)
