@@ -243,7 +243,6 @@ public class aiController : MonoBehaviour {
 		GameController.page newOrder = new GameController.page();
 		GameController gameController = GameController.Instance;
 		newOrder.orderNotes = "Randomized\n";
-		newOrder.p.name = newOrder.head;
 		newOrder.ing = true;
 		newOrder.ammount[0] = rand() % 4 + 1;
 		newOrder.cost[0] = (rand() % 5 + 5f) * newOrder.ammount[0];
@@ -256,6 +255,7 @@ public class aiController : MonoBehaviour {
 		// 1/13.
 		int nameIndex = tab[rand() % tab.Length];
 		newOrder.head = names[nameIndex];
+		newOrder.p.name = newOrder.head;
 
 		newOrder.bomb = true;
 		switch (nameIndex) {
