@@ -869,6 +869,7 @@ public class GameController : MonoBehaviour
 
 		lvl weakness = p.effect[map["WEAKNESS"]];
 		lvl stupidity = p.effect[map["STUPIDITY"]];
+		p.effect[map["STUPIDITY"]] = lvl.none;
 
 		// When the weakness test does not hit maximum stupidity, the combined weakness and
 		// stupidity are restored.
@@ -1248,7 +1249,7 @@ public class GameController : MonoBehaviour
 
 	public void changePlantQuantity(string text)
 	{
-		plantQuantity = int.Parse(text);
+		int.TryParse(text, out plantQuantity);
 	}
 
 	public void addPlant()

@@ -12,6 +12,11 @@ public class GaussianBlurEffect : MonoBehaviour
 
     }
 
+    void OnDestroy()
+    {
+        Destroy(mBlurMat);
+    }
+
     // Update is called once per frame
     void Update()
     {

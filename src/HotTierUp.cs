@@ -81,8 +81,8 @@ public class HotTierUp : MonoBehaviour {
         float delt = tier*1.0f/tierNum;
         
         // The fireplace grey moves toward tier/tierNum at a rate scaled by elapsed game time, not
-        // frame time.
-        float f = c1.r+(delt-c1.r)*timeDiffernece;
+        // frame time; a unit or more of it reaches the target.
+        float f = c1.r+(delt-c1.r)*System.Math.Min(timeDiffernece, 1f);
         Color c = new Color(f,f,f);
         fireplace.material.SetColor("_Color", c);
 

@@ -393,6 +393,7 @@ public class aiController : MonoBehaviour {
 		// back, and unused slots become random tasks.
 		while (randNum-- > 0) {
 			if (villagersCopy.Count <= 0) {
+				randNum++;
 				break;
 			}
 			int randIndex = rand() % villagersCopy.Count;
