@@ -1176,7 +1176,7 @@ public class GameController : MonoBehaviour
 
 	public void changeBookIndex(string text)
 	{
-		activeBookIndex = int.Parse(text);
+		int.TryParse(text, out activeBookIndex);
 	}
 
 	public void openBook(BookOpener opener, bool shop = false)
