@@ -58,18 +58,18 @@ public class HotTierUp : MonoBehaviour {
         }
         float thisTime = GameController.Instance.getTime();
 
-        float timeDiffernece = 0;
+        float timeDifference = 0;
         // The game clock wrapped past midnight. For example, last 86390 and now 10 gives
         // 10+86400-86390 = 20.
         if(thisTime<lastUpdateTime){
-            timeDiffernece = thisTime+24*60*60-lastUpdateTime;
+            timeDifference = thisTime+24*60*60-lastUpdateTime;
         }else{
-            timeDiffernece = thisTime-lastUpdateTime;
+            timeDifference = thisTime-lastUpdateTime;
         }
 
         lastUpdateTime = thisTime;
 
-        tierLengthLeft -= timeDiffernece;
+        tierLengthLeft -= timeDifference;
         // Only one tier drops per frame, even if a time skip covers several tier lengths.
         if(tierLengthLeft<0 && tier!=0){
             tier--;
@@ -77,16 +77,16 @@ public class HotTierUp : MonoBehaviour {
             Blacksmith.Instance.changeTier(tier);
         }
 
-        var c1 = fireplace.material.GetColor("_Color");
-        float delt = tier*1.0f/tierNum;
+        var currentColor = fireplace.material.GetColor("_Color");
+        float tierFraction = tier*1.0f/tierNum;
         
         // The fireplace grey moves toward tier/tierNum at a rate scaled by elapsed game time, not
         // frame time; a unit or more of it reaches the target.
-        float f = c1.r+(delt-c1.r)*System.Math.Min(timeDiffernece, 1f);
-        Color c = new Color(f,f,f);
+        float grey = currentColor.r+(tierFraction-currentColor.r)*System.Math.Min(timeDifference, 1f);
+        Color c = new Color(grey,grey,grey);
         fireplace.material.SetColor("_Color", c);
 
-        float intens = delt*maxLightIntensity;
+        float intens = tierFraction*maxLightIntensity;
         foreach (var item in lights)
         {
             float delta = 0;
