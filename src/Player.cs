@@ -46,20 +46,20 @@ public class Player : MonoBehaviour
     void Update()
     {
         float time = gameController.getTime();
-        float c;
+        float drainRate;
         // After 46800 s (13 h) of game time, stamina drains 1.7 times as fast.
         if (time > 46800)
-            c = 1.7f;
+            drainRate = 1.7f;
         else
-            c = 1.0f;
-        float rt = Time.deltaTime;
-        stamina = stamina - rt * c * GameController.timeSpeed;
+            drainRate = 1.0f;
+        float realDeltaTime = Time.deltaTime;
+        stamina = stamina - realDeltaTime * drainRate * GameController.timeSpeed;
         // With stamina exhausted, this frame's unscaled delta is drawn from energy. If that fails,
         // the player faints and sleeps for maxStamina.
-        if ((stamina) <= 0)
+        if (stamina <= 0)
         {
             stamina = 0;
-            if (!gameController.getEnergy(rt))
+            if (!gameController.getEnergy(realDeltaTime))
             {
                 gameController.setCanvas(false, "Zasłabłeś z wyczerpania.", false, "");
                 gameController.setBack(false, null, "Poprzedni");

@@ -13,7 +13,7 @@ public class SceneAndURLLoader : MonoBehaviour
     private void Awake()
     {
         // Find the component PauseMenu in the children
-        m_PauseMenu = GetComponentInChildren<PauseMenu>(); ;
+        m_PauseMenu = GetComponentInChildren<PauseMenu>();
     }
 
     // This handles the loading of a scene
