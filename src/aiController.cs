@@ -378,7 +378,7 @@ public class aiController : MonoBehaviour {
 		if (--townEventDaysLeft < 0) {
 			if (rand() % 5 == 0) {
 				int randIndex = rand() % possibleTownEvents.Count;
-				actualTownEvent = (string)possibleTownEvents[randIndex].Clone();;
+				actualTownEvent = possibleTownEvents[randIndex];
 			} else {
 				actualTownEvent = "Brak";
 			}
@@ -472,15 +472,15 @@ public class aiController : MonoBehaviour {
 					}
 				}
 				//Description <- Description <delay DELAY Green>
-				string[] split1 = split[split.Length - 1].Split(new char[] { '<' });
-				description = split1[0].TrimStart().TrimEnd();
-				split1[1] = split1[1].TrimStart().TrimEnd();
-				if (split1[1].Contains(">")) {
-					string[] split2 = split1[1].Split(new char[] { '>' });
-					orderName = split2[0].TrimStart().TrimEnd();
-					string[] split3 = split2[1].TrimStart().TrimEnd().Split(null);
+				string[] descriptionAndOrder = split[split.Length - 1].Split(new char[] { '<' });
+				description = descriptionAndOrder[0].TrimStart().TrimEnd();
+				descriptionAndOrder[1] = descriptionAndOrder[1].TrimStart().TrimEnd();
+				if (descriptionAndOrder[1].Contains(">")) {
+					string[] orderAndAttributes = descriptionAndOrder[1].Split(new char[] { '>' });
+					orderName = orderAndAttributes[0].TrimStart().TrimEnd();
+					string[] attributeTokens = orderAndAttributes[1].TrimStart().TrimEnd().Split(null);
 					bool delayNext = false;
-					foreach (string s in split3) {
+					foreach (string s in attributeTokens) {
 						// The token right after DELAY is parsed as the delay level.
 						if (delayNext) {
 							delay = GameController.atolvl(s);
@@ -493,7 +493,7 @@ public class aiController : MonoBehaviour {
 						}
 					}
 				} else {
-					orderName = split1[split1.Length - 1].TrimStart().TrimEnd();
+					orderName = descriptionAndOrder[descriptionAndOrder.Length - 1].TrimStart().TrimEnd();
 				}
 
 				PossibleEvent possibleEvent = new PossibleEvent(eventConditions, conditions, description, orderName, orderAttributes, delay);
