@@ -618,11 +618,11 @@ public class GameController : MonoBehaviour
 		}
 		else
 		{
-			int NWD = p.t[map["AL"]] + p.t[map["QA"]];
+			int sum = p.t[map["AL"]] + p.t[map["QA"]];
 
-			// Integer test of an AL:QA mix near 1:5; for AL 10 and QA 50, NWD is 60, 60/10 is 6
+			// Integer test of an AL:QA mix near 1:5; for AL 10 and QA 50, sum is 60, 60/10 is 6
 			// with remainder 0 and 60/50 is 1 with remainder 10, so the result is maximum.
-			if (NWD / p.t[map["AL"]] == 6 && NWD % p.t[map["AL"]] < NWD / 8 && NWD / p.t[map["QA"]] == 1 && NWD % p.t[map["QA"]] <= NWD / 4)
+			if (sum / p.t[map["AL"]] == 6 && sum % p.t[map["AL"]] < sum / 8 && sum / p.t[map["QA"]] == 1 && sum % p.t[map["QA"]] <= sum / 4)
 				p.effect[map["POISON"]] = lvl.maximum;
 		}
 
@@ -735,20 +735,20 @@ public class GameController : MonoBehaviour
 		}
 		else
 		{
-			int NWD = p.t[map["QA"]] + p.t[map["OSi"]];
+			int sum = p.t[map["QA"]] + p.t[map["OSi"]];
 
 			// Integer ratios require OSi about half the QA+OSi total; the remainder is then graded
 			// into bands of thirtieths of the total.
-			if (NWD / p.t[map["QA"]] == 1 && NWD / p.t[map["OSi"]] == 2)
+			if (sum / p.t[map["QA"]] == 1 && sum / p.t[map["OSi"]] == 2)
 			{
-				float var = NWD % p.t[map["OSi"]];
-				float divider = NWD / 30f;
+				float remainder = sum % p.t[map["OSi"]];
+				float divider = sum / 30f;
 
-				if (var > divider * 15 || var < divider * 9)
+				if (remainder > divider * 15 || remainder < divider * 9)
 					p.effect[map["WEAKNESS"]] = lvl.none;
-				else if (var > divider * 14 || var < divider * 10)
+				else if (remainder > divider * 14 || remainder < divider * 10)
 					p.effect[map["WEAKNESS"]] = lvl.minimum;
-				else if (var > divider * 13 || var < divider * 11)
+				else if (remainder > divider * 13 || remainder < divider * 11)
 					p.effect[map["WEAKNESS"]] = lvl.medium;
 				else
 					p.effect[map["WEAKNESS"]] = lvl.maximum;
@@ -757,9 +757,9 @@ public class GameController : MonoBehaviour
 				// bands.
 				p.effect[map["STUPIDITY"]] = p.effect[map["WEAKNESS"]];
 
-				if (var > divider * 13)
+				if (remainder > divider * 13)
 					p.effect[map["WEAKNESS"]] = lvl.maximum;
-				else if (var < divider * 9 && var > divider * 6)
+				else if (remainder < divider * 9 && remainder > divider * 6)
 					p.effect[map["WEAKNESS"]] = lvl.minimum;
 
 			}
@@ -889,10 +889,10 @@ public class GameController : MonoBehaviour
 			p.effect[map["CONCENTRATION"]] = lvl.none;
 	}
 
-	private void newpage(string tmp2, ref page pg)
+	private void newpage(string line, ref page pg)
 	{
 		pg.notes = "Notes\n";
-		string[] data = tmp2.Split('\t');
+		string[] data = line.Split('\t');
 		pg.head = data[0];
 		pg.p.name = pg.head;
 		for (int i = 0; i < 4; i++)
@@ -1644,13 +1644,13 @@ public class GameController : MonoBehaviour
 		// The value drawn here is not used.
 		int y = rand() % 5;
 
-		for (int j = (0); j < (4); ++j)
+		for (int j = 0; j < 4; ++j)
 		{
 			tor[j] = new ttable();
 			tand[j] = new ttable();
 			timpl[j] = new ttable();
 			tfresh[j] = new ttable();
-			for (int i = (0); i < (4); ++i)
+			for (int i = 0; i < 4; ++i)
 			{
 				tor[j].rest[i, 0] = lvl.error;
 				tor[j].rest[i, 1] = lvl.error;
