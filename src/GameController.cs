@@ -1621,7 +1621,7 @@ public class GameController : MonoBehaviour
 			this.setCanvas(true);
 			this.setCanvas(false, "Nie stać cię na czynsz i zostałeś wyrzucony z budynku.");
 			// Failing rent ends the game through the close button.
-			this.setButton(close, true, new UnityAction(Application.Quit), "Zakończ grę");
+			this.setButton(close, true, Application.Quit, "Zakończ grę");
 		}
 		else
             GetComponent<RentTimer>().reset();

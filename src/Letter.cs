@@ -39,7 +39,7 @@ public class Letter : MonoBehaviour{
         // First page, so Back is off. Next starts the chain cheatZero, cheatZeroA, cheatOne,
         // cheatTwo, cheatTwoA.
         gameController.setBack(false, null, "Poprzedni");
-        gameController.setNext(true, new UnityEngine.Events.UnityAction(cheatZero), "Następny");
+        gameController.setNext(true, cheatZero, "Następny");
 
     }
 
@@ -58,8 +58,8 @@ public class Letter : MonoBehaviour{
         false, "");
         // Each page wires Back to its predecessor and Next to its successor. Reordering pages
         // means updating both neighbours.
-        gameController.setBack(true, new UnityEngine.Events.UnityAction(OnMouseDown), "Poprzedni");
-        gameController.setNext(true, new UnityEngine.Events.UnityAction(cheatZeroA), "Następny");
+        gameController.setBack(true, OnMouseDown, "Poprzedni");
+        gameController.setNext(true, cheatZeroA, "Następny");
     }
 
     public void cheatZeroA(){
@@ -77,16 +77,16 @@ public class Letter : MonoBehaviour{
         "AL 1:5 QA - trucizna. \nKS 1:1 AL lub ponad 30% OT - bol, przy ktorym poród daje ulge.\n" +
         "OT/OSe 1:1 OSi - spowolnienie. Jak zapali ci sie dom, to pamietaj, ze nie zawsze OSi przyspiesza.",
         false, "");
-        gameController.setBack(true, new UnityEngine.Events.UnityAction(cheatZero), "Poprzedni");
-        gameController.setNext(true, new UnityEngine.Events.UnityAction(cheatOne), "Następny");
+        gameController.setBack(true, cheatZero, "Poprzedni");
+        gameController.setNext(true, cheatOne, "Następny");
     }
 
     public void cheatOne(){
         string q = "Gdy dodajesz nowy skladnik, ale jeszcze nie warzysz, efekty lacza sie w ten sposob:\n"
            +gameController.getTORstring();
         gameController.setCanvas(false, q, false, "");
-        gameController.setBack(true, new UnityEngine.Events.UnityAction(cheatZeroA), "Poprzedni");
-        gameController.setNext(true, new UnityEngine.Events.UnityAction(cheatTwo), "Następny");
+        gameController.setBack(true, cheatZeroA, "Poprzedni");
+        gameController.setNext(true, cheatTwo, "Następny");
     }
 
     public void cheatTwo(){
@@ -96,8 +96,8 @@ public class Letter : MonoBehaviour{
         " byc kazdy z nich. None oczywiscie oznacza, ze nie ma aktywnego posrod nich.\n"
         +gameController.getTIMPLstring();
         gameController.setCanvas(false, q, false, "");
-        gameController.setBack(true, new UnityEngine.Events.UnityAction(cheatOne), "Poprzedni");
-        gameController.setNext(true, new UnityEngine.Events.UnityAction(cheatTwoA), "Następny");
+        gameController.setBack(true, cheatOne, "Poprzedni");
+        gameController.setNext(true, cheatTwoA, "Następny");
     }
 
     public void cheatTwoA(){
@@ -106,7 +106,7 @@ public class Letter : MonoBehaviour{
         "i zanegowany wchodzi jako druga opcja w reakcje z efektem dominujacym, czego"+
         " wynikiem jest poziom efektu dominujacego:\n"+gameController.getTANDstring();
         gameController.setCanvas(false, s, false, "");
-        gameController.setBack(true, new UnityEngine.Events.UnityAction(cheatTwo), "Poprzedni");
+        gameController.setBack(true, cheatTwo, "Poprzedni");
         // Last page, so Next is off and the chain ends here.
         gameController.setNext(false, null, "Następny");
     }
