@@ -19,14 +19,14 @@ public class Flask : MonoBehaviour
 
     internal void setQuantity()
     {
-        int tmp = 0;
-        foreach(Int32 a in pg.p.t)
+        int sum = 0;
+        foreach(int a in pg.p.t)
         {
-            tmp += a;
+            sum += a;
         }
         // Integer division by 100 drops any remainder, e.g. proportions summing to 250 give a
         // quantity of 2.
-        pg.ammount[0] = tmp / 100;
+        pg.ammount[0] = sum / 100;
     }
     public void dilute()
     {

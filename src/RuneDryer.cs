@@ -64,9 +64,8 @@ public class RuneDryer : PlantTimer
             timeManager = go.AddComponent<TimeManager>();
         }
 
-        float tim = Time.deltaTime * GameController.timeSpeed;
         // Counts down even when empty. set resets the value before use.
-        timeLeft -= tim;
+        timeLeft -= Time.deltaTime * GameController.timeSpeed;
         if (empty)
             return;
         if (timeLeft <= 0)
