@@ -96,7 +96,7 @@ public class TimeManager : CanvasOpenedObserver
         {
             // Truncates toward zero: 3725.9 gives 1, 2, 5. Negative input gives negative parts, so
             // -90 gives 0, -1, -30.
-            var h = System.Math.Truncate((double)(timehms / 3600f));
+            var h = System.Math.Truncate(timehms / 3600f);
             var r = timehms - h * 3600;
             var m = System.Math.Truncate(r / 60);
             var s = System.Math.Truncate(r - m * 60);
@@ -115,11 +115,11 @@ public class TimeManager : CanvasOpenedObserver
 
             // Leading zero units are dropped and nothing is padded. 5 gives "5s", 65 gives "1m 5s"
             // and 3605 gives "1h 0m 5s".
-            string format = (a[2]) + "s";
+            string format = a[2] + "s";
             if (a[0] != 0)
-                format = (a[0]) + "h " + (a[1]) + "m " + format;
+                format = a[0] + "h " + a[1] + "m " + format;
             else if (a[1] != 0)
-                format = (a[1]) + "m " + format;
+                format = a[1] + "m " + format;
             return format;
         }
 
@@ -134,7 +134,7 @@ public class TimeManager : CanvasOpenedObserver
             // "9:5:0".
             double[] a = hmsArrayFromFloat(timehms + 3600 * GameController.dayStartTime);
 
-            return (a[0] >= 24 ? a[0] - 24 : a[0]) + ":" + (a[1]) + ":" + (a[2]);
+            return (a[0] >= 24 ? a[0] - 24 : a[0]) + ":" + a[1] + ":" + a[2];
         }
 
         /// <summary>
@@ -142,16 +142,16 @@ public class TimeManager : CanvasOpenedObserver
         /// after it. Without the symbol, it passes the whole string on and returns 0.
         /// </summary>
         private static float getHMS(ref string time, string symbol, float multiplier,
-            out string tim)
+            out string rest)
         {
 
             if (time.Contains(symbol))
             {
                 string[] splits = time.Split(symbol[0]);
-                tim = splits[1];
+                rest = splits[1];
                 return float.Parse(splits[0]) * multiplier;
             }
-            tim = time;
+            rest = time;
 
             return 0;
         }
@@ -178,16 +178,16 @@ public class TimeManager : CanvasOpenedObserver
 
             if (new Regex(pattern).IsMatch(time))
             {
-                float toF = 0;
-                string tim;
+                float seconds = 0;
+                string rest;
                 // Parsed in order h, m, s. "1h30m" gives 3600 + 1800 + 0 = 5400.
-                toF += getHMS(ref time, "h", 3600, out tim);
+                seconds += getHMS(ref time, "h", 3600, out rest);
 
-                toF += getHMS(ref tim, "m", 60, out time);
+                seconds += getHMS(ref rest, "m", 60, out time);
 
-                toF += getHMS(ref time, "s", 1, out tim);
+                seconds += getHMS(ref time, "s", 1, out rest);
 
-                return toF;
+                return seconds;
             }
             // Input that matches neither pattern gives 0.
             return 0;
