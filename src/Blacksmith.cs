@@ -20,7 +20,7 @@ public class Blacksmith : MonoBehaviour {
 			if (_instance == null) {
 				_instance = FindObjectOfType<Blacksmith>();
 				if (_instance == null) {
-					_instance = new GameObject("aiController").AddComponent<Blacksmith>();
+					_instance = new GameObject("blacksmith").AddComponent<Blacksmith>();
 				}
 			}
 			return _instance;
