@@ -28,8 +28,8 @@ public class Placebo : CanvasOpenedObserver
                 _instance = FindObjectOfType<Placebo>();
                 if (_instance == null)
                 {
-                    var gc = new GameObject("placebo");
-                    _instance = gc.AddComponent<Placebo>();
+                    var go = new GameObject("placebo");
+                    _instance = go.AddComponent<Placebo>();
                 }
             }
 

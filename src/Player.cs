@@ -20,8 +20,8 @@ public class Player : MonoBehaviour
                 _instance = FindObjectOfType<Player>();
                 if (_instance == null)
                 {
-                    var gc = new GameObject("player");
-                    _instance = gc.AddComponent<Player>();
+                    var go = new GameObject("player");
+                    _instance = go.AddComponent<Player>();
                 }
             }
             return _instance;

@@ -19,8 +19,8 @@ public class Shop : MonoBehaviour
                 _instance = FindObjectOfType<Shop>();
                 if (_instance == null)
                 {
-                    var gc = new GameObject("shop");
-                    _instance = gc.AddComponent<Shop>();
+                    var go = new GameObject("shop");
+                    _instance = go.AddComponent<Shop>();
                 }
             }
 

@@ -19,8 +19,8 @@ public class Well : MonoBehaviour
                 _instance = FindObjectOfType<Well>();
                 if (_instance == null)
                 {
-                    var gc = new GameObject("Well");
-                    _instance = gc.AddComponent<Well>();
+                    var go = new GameObject("Well");
+                    _instance = go.AddComponent<Well>();
                 }
             }
 
