@@ -209,7 +209,7 @@ public class Blacksmith : MonoBehaviour {
 		}
 		for (int i = 0; i < order.metals.Count; i++) {
 			order.metals[i].timeChanged(deltaTime);
-			metalCheckboxes[i].GetComponentInChildren<Text>().text = (order.added[i] ? ("Wyjmij ") : ("Włóż ")) + order.metals[i].getName() + "\t - \t" + order.metals[i].getState();
+			metalCheckboxes[i].GetComponentInChildren<Text>().text = (order.added[i] ? "Wyjmij " : "Włóż ") + order.metals[i].getName() + "\t - \t" + order.metals[i].getState();
 		}
 	}
 }

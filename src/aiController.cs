@@ -156,7 +156,7 @@ public class aiController : MonoBehaviour {
 			foreach (string eventCond in eventConditions) {
 				message += "EVENT:" + eventCond + " & ";
 			}
-			message += (description);
+			message += description;
 			return message;
 		}
 		/// <summary>
